@@ -301,7 +301,7 @@ namespace Game
                         bulletType = matchData.match_style == StyleType.LASER ? MainBulletType.LASER2 : MainBulletType.SHIP2;
                     }
 
-                    bulletsLogic.Shoot(mainShip.barrel.GetPosXY(), new Vector2(0, 1), mainShip.gameObject, bulletType);
+                    bulletsLogic.Shoot(mainShip.barrel.GetPosXY(), new Vector2(0, 1), mainShip.gameObject, bulletType, true);
                     charging = false;
                     chargingTime = 0f;
                     ammoRechargeCooldown = config.mainConfig.ammoRechargeCooldown;

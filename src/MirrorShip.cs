@@ -23,7 +23,7 @@ namespace Game
 
                 if (enemyPiece != null)
                 {           
-                    enemyPiece.parentEnemy.TakeDamage(1, enemyPiece);
+                    enemyPiece.parentEnemy.TakeDamage(1, enemyPiece, gameObject);
                     matchData.GainCoins(-config.upgradeConfig.coins_lostCoinsOtherStages);
                     ShowLoseCoinsEffect();
                 }
