@@ -152,10 +152,12 @@ public class UILogic : LevelMonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades out the tutorial's panels; the tutorial's own root stays as it is.
+	/// Fades out the tutorial's panels; the tutorial's own root stays as it is. A finished step may
+	/// unlock HUD elements, so the HUD brings them in at once.
 	/// </summary>
 	public void HideTutorialPanel(){
 		tutorialPanel.Show(false);
+		hudPanel.HideElements();
 	}
 
 	/// <summary>
