@@ -36,7 +36,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys every object (no messages are sent) and clears time, input, the quit request
-        /// and the prefs held in memory.
+        /// and the prefs held in memory; the player is signed out of the game service.
         /// </summary>
         public static void Reset()
         {
@@ -65,6 +65,7 @@ namespace UnityEngine
             Input.Clear();
             quitRequested = false;
             PlayerPrefs.ClearMemory();
+            ((SocialPlatforms.LocalUser)Social.localUser).authenticated = false;
         }
 
         /// <summary>

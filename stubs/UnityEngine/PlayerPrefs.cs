@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: PlayerPrefs, small key/value settings kept between runs.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -29,7 +30,7 @@ namespace UnityEngine
                             prefs = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) ?? prefs;
                         }
                     }
-                    catch (JsonException)
+                    catch (Exception e) when (e is JsonException || e is IOException || e is UnauthorizedAccessException)
                     {
                     }
                 }
@@ -48,11 +49,17 @@ namespace UnityEngine
 
         public static void DeleteAll() { Prefs.Clear(); }
 
-        /// <summary>Writes every pref to the file.</summary>
+        /// <summary>Writes every pref to the file; as in Unity, a file that cannot be written throws nothing.</summary>
         public static void Save()
         {
             string file = Path.Combine(Application.persistentDataPath, FileName);
-            File.WriteAllText(file, JsonSerializer.Serialize(Prefs, new JsonSerializerOptions { WriteIndented = true }));
+            try
+            {
+                File.WriteAllText(file, JsonSerializer.Serialize(Prefs, new JsonSerializerOptions { WriteIndented = true }));
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+            }
         }
 
         /// <summary>Host only: forgets the prefs in memory; the next call reads the file again.</summary>

@@ -32,7 +32,7 @@ namespace UnityEngine.SocialPlatforms
     /// <summary>The local user of the stand-in: sign-in always succeeds, at once.</summary>
     internal class LocalUser : ILocalUser
     {
-        public bool authenticated { get; private set; }
+        public bool authenticated { get; internal set; }
 
         public void Authenticate(Action<bool> callback)
         {
