@@ -98,6 +98,13 @@ namespace UnityEngine
                 p.Set = (o, v) => field.SetValue(o, v);
                 info.Properties.Add(p);
             }
+            // Unity keeps no null strings, lists or [Serializable] classes: a field the JSON lacks
+            // comes back empty.
+            info.OnDeserialized = o =>
+            {
+                foreach (FieldInfo f in SerializedFields(info.Type))
+                    if (f.GetValue(o) == null) f.SetValue(o, EmptyValue(f.FieldType));
+            };
         }
 
         static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();
