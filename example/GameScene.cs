@@ -435,7 +435,8 @@ namespace Example
                 }
                 else if (enemy is MainEnemy_FieldUp || enemy is MainEnemy_FieldDown)
                 {
-                    body.radius = 1.5f;
+                    // The piece spans the field too: its trigger exit must not end the field's effect.
+                    body.radius = enemy.pieces[0].GetComponent<CircleCollider2D>().radius = 1.5f;
                     Add<Rigidbody2D>(go);
                 }
                 list.Add(enemy);
