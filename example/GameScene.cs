@@ -455,12 +455,19 @@ namespace Example
                 list.Add(dodge);
             }
 
-            MirrorEnemy mirror = Add<MirrorEnemy>("MirrorEnemy", holder);
-            mirror.type = EnemyType.MIRROR_OBSTACLE;
-            float x = (0.2f + config.mirrorConfig.maxDistance) / 2;
-            mirror.pieces.Add(Piece("Piece0", mirror.transform, new Vector3(-x, 0, 0), 0.5f, true));
-            mirror.pieces.Add(Piece("Piece1", mirror.transform, new Vector3(x, 0, 0), 0.5f, true));
-            level.mirrorStage.enemyPatterns.enemies = new List<EnemyBase> { mirror };
+            // Mirror templates: one pair of pieces each, at the halves' closest, middle or widest distance.
+            list = level.mirrorStage.enemyPatterns.enemies = new List<EnemyBase>();
+            for (int pair = 0; pair < 3; pair++)
+            {
+                MirrorEnemy mirror = Add<MirrorEnemy>("MirrorEnemy" + pair, holder);
+                mirror.type = EnemyType.MIRROR_OBSTACLE;
+                for (int p = 0; p < 6; p++)
+                {
+                    float x = 0.2f + p / 2 * (config.mirrorConfig.maxDistance - 0.2f) / 2;
+                    mirror.pieces.Add(Piece("Piece" + p, mirror.transform, new Vector3(p % 2 == 0 ? -x : x, 0, 0), 0.5f, p / 2 == pair));
+                }
+                list.Add(mirror);
+            }
 
             list = level.circleStage.enemyPatterns.enemies = new List<EnemyBase>();
             int[][] gaps = { new[] { 0 }, new[] { 0, 1 }, new[] { 1, 3, 5, 7 } };
