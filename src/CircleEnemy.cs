@@ -50,24 +50,6 @@ namespace Game
         }
 
         /// <summary>
-        /// Fraction of pieces still active, so every piece the ship ran into lowers the pay.
-        /// </summary>
-        public override float GetDifficultyFactor()
-        {
-            int activeCount = 0;
-
-            foreach (EnemyPiece pc in pieces)
-            {
-                if (pc.gameObject.activeSelf)
-                {
-                    activeCount++;
-                }
-            }
-
-            return pieces.Count > 0 ? (float)activeCount / (float)pieces.Count : 0;
-        }
-
-        /// <summary>
         /// Each piece faces out from the centre, so a piece drawn pointing up at angle 90 keeps
         /// its look all round the ring.
         /// </summary>

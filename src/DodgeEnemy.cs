@@ -23,24 +23,6 @@ namespace Game
             }
         }
 
-        /// <summary>
-        /// Fraction of pieces still active, so every piece the ship ran into lowers the pay.
-        /// </summary>
-        public override float GetDifficultyFactor()
-        {
-            int activeCount = 0;
-
-            foreach (EnemyPiece pc in pieces)
-            {
-                if (pc.gameObject.activeSelf)
-                {
-                    activeCount++;
-                }
-            }
-
-            return pieces.Count > 0 ? (float)activeCount / (float)pieces.Count : 0;
-        }
-
         public override void PoolEnemy()
         {
             enemiesLogic.PoolDodgeEnemy(this);

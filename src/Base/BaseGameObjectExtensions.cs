@@ -27,16 +27,12 @@ public static class BaseGameObjectExtensions
 
     public static void SetPosX(this GameObject go, float x, bool add = false)
     {
-        Vector3 p = go.transform.position;
-        p.x = add ? p.x + x : x;
-        go.transform.position = p;
+        go.SetPosXY(x, add ? 0 : go.GetPosY(), add);
     }
 
     public static void SetPosY(this GameObject go, float y, bool add = false)
     {
-        Vector3 p = go.transform.position;
-        p.y = add ? p.y + y : y;
-        go.transform.position = p;
+        go.SetPosXY(add ? 0 : go.GetPosX(), y, add);
     }
 
     public static void SetPosXY(this GameObject go, Vector2 pos, bool add = false)
