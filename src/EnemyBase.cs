@@ -44,7 +44,7 @@ namespace Game
         /// The contact piece loses the damage and goes off at 0 health. Returns true when it was
         /// hit; an inactive or dead piece is not.
         /// </summary>
-        public virtual bool TakeDamage(int damage, EnemyPiece contact, GameObject source = null)
+        public virtual bool TakeDamage(int damage, EnemyPiece contact, GameObject source)
         {
             if (contact == null || !contact.gameObject.activeSelf || contact.health <= 0)
             {
@@ -85,8 +85,9 @@ namespace Game
 
         /// <summary>
         /// Pays this enemy's share of the sub-level's coins, scaled by GetDifficultyFactor. A kill
-        /// is counted and shown only when no piece is left, so an obstacle that passes out of the
-        /// screen is removed quietly. Then it leaves the stage's lists and goes back to its pool.
+        /// is shown only when no piece is left, so an obstacle that passes out of the screen is
+        /// removed quietly, and counted only on the main stage, where shots destroy enemies. Then
+        /// it leaves the stage's lists and goes back to its pool.
         /// </summary>
         public virtual void Kill()
         {
@@ -105,7 +106,11 @@ namespace Game
 
             if (!IsStillAlive())
             {
-                matchData.match_enemiesKilled++;
+                if (parentStage is MainStage)
+                {
+                    matchData.match_enemiesKilled++;
+                }
+
                 particlesLogic.ShowParticles(particlesLogic.destroy, GetPosXY(), color1, color2);
                 SoundManager.instance.PlaySound(audioLogic.enemyDestroy);
             }

@@ -177,11 +177,11 @@ namespace Game.Tests
             MainStage stage = Quiet();
             stage.stageData.totalCoins = 40;
             MainEnemy scout = Spawn(EnemyType.MAIN_SCOUT, 4.5f, 10f), medium = Spawn(EnemyType.MAIN_MEDIUM, 2f, 10f);
-            scout.TakeDamage(1, scout.pieces[0]);
+            scout.TakeDamage(1, scout.pieces[0], stage.mainShip.gameObject);
             Assert.Equal(100f * 3 / 40, match.ship_coins);
-            medium.TakeDamage(1, medium.pieces[0]);
+            medium.TakeDamage(1, medium.pieces[0], stage.mainShip.gameObject);
             Assert.Equal(100f * 3 / 40, match.ship_coins);
-            medium.TakeDamage(1, medium.pieces[0]);
+            medium.TakeDamage(1, medium.pieces[0], stage.mainShip.gameObject);
             Assert.Equal(100f * 9 / 40, match.ship_coins);
             Assert.Equal(2, match.match_enemiesKilled);
 
@@ -190,7 +190,7 @@ namespace Game.Tests
             stage.stageData.totalCoins = 0;
             match.rune_enemiesExplode = true;
             scout = Spawn(EnemyType.MAIN_SCOUT, 4.5f, 10f);
-            scout.TakeDamage(1, scout.pieces[0]);
+            scout.TakeDamage(1, scout.pieces[0], stage.mainShip.gameObject);
             Assert.Equal(100f * 9 / 40, match.ship_coins);
             Assert.Equal(3, match.match_enemiesKilled);
             Assert.Equal(level.config.runeConfig.enemiesExplode_bulletCount, Friendly(MainBulletType.FRIENDLY_BULLET_SMALL).Length);

@@ -78,6 +78,7 @@ namespace Game.Tests
                 Assert.True(WaitFor(() => s.stageData.activeEnemies.Count > 0));
                 Assert.True(WaitFor(() => level.currentStage == main));
                 Assert.True(match.GetCoins() < coins, s.stageType + " touch costs no coins");
+                Assert.Equal(0, match.match_enemiesKilled);
                 Assert.Equal(i, match.match_subLevel);
                 Assert.True(WaitFor(() => Shown("ShopPanel"), 3f));
                 Send("ShopPanel", "Continue");
