@@ -43,19 +43,9 @@ namespace Base
             gameObject.SetPosXY(x, y, add);
         }
 
-        public void SetRotY(float y, bool add = false)
-        {
-            gameObject.SetRotY(y, add);
-        }
-
         public void SetRotZ(float z, bool add = false)
         {
             gameObject.SetRotZ(z, add);
-        }
-
-        public void SetScaleXY(float x, float y, bool add = false)
-        {
-            gameObject.SetScaleXY(x, y, add);
         }
     }
 }

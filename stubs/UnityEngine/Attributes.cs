@@ -3,10 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    /// <summary>Makes Unity serialize a private field.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
     /// <summary>Hides a field in the inspector; it is still serialized.</summary>
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
@@ -15,8 +11,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     /// <summary>Edits a string field in a multi-line box in the inspector.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: sound (AudioClip, AudioSource, AudioListener). Nothing is heard:
+// Stand-in for the Unity engine: sound (AudioClip, AudioSource). Nothing is heard:
 // an audible Play prints one line naming the clip.
 using System;
 
@@ -14,15 +14,14 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Plays its clip. Play on an active, enabled source starts it; when it is audible (not muted,
-    /// volume and AudioListener.volume above 0) it prints "[audio] play &lt;clip&gt;". It is playing until
-    /// Stop, or, when not looping, until the clip's length has passed in real time.
+    /// Plays its clip. Play on an active, enabled source starts it; when it is audible (volume above
+    /// 0) it prints "[audio] play &lt;clip&gt;". It is playing until Stop, or, when not looping, until
+    /// the clip's length has passed in real time.
     /// </summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         float vol = 1f;
         bool playing;
@@ -41,21 +40,9 @@ namespace UnityEngine
             if (clip == null || !enabled || !gameObject.activeInHierarchy) return;
             playing = true;
             playStart = Time.unscaledTime;
-            if (!mute && vol > 0f && AudioListener.volume > 0f) Console.Out.WriteLine("[audio] play " + clip.name);
+            if (vol > 0f) Console.Out.WriteLine("[audio] play " + clip.name);
         }
 
         public void Stop() { playing = false; }
-    }
-
-    /// <summary>The ears of the scene; volume (0..1) scales every sound.</summary>
-    public static class AudioListener
-    {
-        static float vol = 1f;
-
-        public static float volume
-        {
-            get => vol;
-            set => vol = Mathf.Clamp01(value);
-        }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Copies a hierarchy: new components (their field initializers run), then the serialized
-    /// fields of scripts (public and [SerializeField] ones; lists and arrays element by element,
+    /// fields of scripts (public ones; lists and arrays element by element,
     /// [Serializable] classes deep) and every field of the stand-in's own components. A reference
     /// to an object of the copied hierarchy points at its copy; any other is shared.
     /// </summary>
@@ -19,14 +19,6 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool keepLocal)
         {
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (original is ScriptableObject so)
-            {
-                Object copy = (Object)Activator.CreateInstance(so.GetType(), true);
-                map[so] = copy;
-                CopyFields(so, copy, map, false, 0);
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
             GameObject root = original is Component oc ? oc.gameObject : (GameObject)original;
             List<Component> sources = new List<Component>();
             GameObject rootCopy = CopyTree(root, map, sources);
@@ -95,11 +87,11 @@ namespace UnityEngine
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = source.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component)
-                 && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+                 && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (all || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if (all || (!f.IsInitOnly && f.IsPublic
                                 && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serialized(f.FieldType)))
                     {
                         f.SetValue(copy, CopyValue(f.GetValue(source), f.FieldType, map, all, depth));

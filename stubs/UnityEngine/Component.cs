@@ -40,16 +40,11 @@ namespace UnityEngine
         {
             return owner.GetComponentInParent<T>();
         }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            owner.SendMessage(methodName, value);
-        }
     }
 
     /// <summary>
     /// A component that can be switched off. A disabled MonoBehaviour gets no Start, Update or
-    /// FixedUpdate; switching it on or off while its GameObject is active sends OnEnable or OnDisable.
+    /// FixedUpdate.
     /// </summary>
     public class Behaviour : Component
     {
@@ -58,15 +53,6 @@ namespace UnityEngine
         public bool enabled
         {
             get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value)
-                {
-                    return;
-                }
-                isEnabled = value;
-                EngineLoop.EnabledChanged(this);
-            }
         }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         /// <summary>The coroutine that waits for this one to end.</summary>
         internal Coroutine waiter;
@@ -56,7 +55,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> running = new List<Coroutine>();
         const double Epsilon = 1e-6;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -67,7 +66,7 @@ namespace UnityEngine
                 EngineLoop.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             running.Add(c);
             Step(c);
             return c;
@@ -103,7 +102,7 @@ namespace UnityEngine
             c.scaledUntil = c.realUntil = double.NegativeInfinity;
             if (yielded is IEnumerator nested)
             {
-                yielded = Start(c.owner, nested, null);
+                yielded = Start(c.owner, nested);
             }
             if (yielded is WaitForSeconds w)
             {

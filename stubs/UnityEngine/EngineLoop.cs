@@ -167,7 +167,7 @@ namespace UnityEngine
                     mb.started = true;
                     if (mb.Call("Start") is IEnumerator routine)
                     {
-                        Coroutines.Start(mb, routine, "Start");
+                        Coroutines.Start(mb, routine);
                     }
                 }
             }
@@ -254,18 +254,6 @@ namespace UnityEngine
             if (mb.enabled && !mb.destroyed && mb.gameObject.live)
             {
                 mb.Call("OnEnable");
-            }
-        }
-
-        internal static void EnabledChanged(Behaviour b)
-        {
-            if (b is MonoBehaviour mb && mb.awoken && mb.gameObject.live)
-            {
-                mb.Call(mb.enabled ? "OnEnable" : "OnDisable");
-            }
-            else if (b is Collider2D col && !col.enabled)
-            {
-                Physics2D.Detach(col);
             }
         }
 

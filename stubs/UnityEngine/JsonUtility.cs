@@ -11,8 +11,8 @@ using System.Text.Json.Serialization.Metadata;
 namespace UnityEngine
 {
     /// <summary>
-    /// Reads and writes the fields Unity serializes: public fields and [SerializeField] ones (not
-    /// static, const, readonly or [NonSerialized]), base class fields first. Their types are
+    /// Reads and writes the fields Unity serializes: public fields (not static, const, readonly or
+    /// [NonSerialized]), base class fields first. Their types are
     /// primitives, strings, enums (as numbers), the engine's value types, [Serializable] classes and
     /// structs, and Lists and arrays of these. References to engine objects (sprites, prefabs,
     /// GameObjects) and other types are skipped. Null strings, lists and [Serializable] classes are
@@ -20,26 +20,18 @@ namespace UnityEngine
     /// </summary>
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions options = MakeOptions(false);
-        static readonly JsonSerializerOptions prettyOptions = MakeOptions(true);
-
-        static JsonSerializerOptions MakeOptions(bool pretty)
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions
         {
-            return new JsonSerializerOptions
-            {
-                IncludeFields = true,
-                WriteIndented = pretty,
-                IndentSize = 4,
-                NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
-                Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-                TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UseUnityFields } },
-            };
-        }
+            IncludeFields = true,
+            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UseUnityFields } },
+        };
 
-        public static string ToJson(object obj, bool prettyPrint = false)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? prettyOptions : options);
+            return JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
@@ -126,7 +118,7 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(flags))
                     {
                         if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                        if (!f.IsPublic) continue;
                         if (IsSerializableType(f.FieldType, true)) fields.Add(f);
                     }
                 }

@@ -122,12 +122,12 @@ namespace UnityEngine
                 return null;
             }
             IEnumerator routine = Call(methodName, value) as IEnumerator;
-            return routine == null ? null : Coroutines.Start(this, routine, methodName);
+            return routine == null ? null : Coroutines.Start(this, routine);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Coroutines.Start(this, routine, null);
+            return Coroutines.Start(this, routine);
         }
 
         public void StopAllCoroutines()

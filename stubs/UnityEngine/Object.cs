@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Base of GameObjects, components and ScriptableObjects. As in Unity, an object that was
-    /// destroyed compares equal to null and is false as a bool.
+    /// destroyed compares equal to null.
     /// </summary>
     public class Object
     {
@@ -17,11 +17,6 @@ namespace UnityEngine
         {
             get { return objectName; }
             set { objectName = value; }
-        }
-
-        public override string ToString()
-        {
-            return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
         }
 
         internal static bool IsNull(Object o)
@@ -44,15 +39,10 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         /// <summary>
-        /// Copies a GameObject with its whole hierarchy, a component (its GameObject is copied
-        /// and the copy's matching component returned) or a ScriptableObject. The copy sits at
-        /// the root, at the original's world position and rotation.
+        /// Copies a GameObject with its whole hierarchy, or a component (its GameObject is copied
+        /// and the copy's matching component returned). The copy sits at the root, at the
+        /// original's world position and rotation.
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {

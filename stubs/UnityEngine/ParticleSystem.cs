@@ -11,7 +11,7 @@ namespace UnityEngine
         float playStart;
         float mainDuration = 5f;
         bool mainLoop = true;
-        MinMaxGradient mainStartColor = Color.white;
+        MinMaxGradient mainStartColor;
 
         public MainModule main => new MainModule(this);
 
@@ -37,18 +37,12 @@ namespace UnityEngine
             public MinMaxGradient startColor { get => system.mainStartColor; set => system.mainStartColor = value; }
         }
 
-        /// <summary>One colour (kept as colorMax), or a random one between colorMin and colorMax.</summary>
+        /// <summary>A random colour between min and max; nothing is drawn, so only max is kept.</summary>
         public struct MinMaxGradient
         {
-            public Color colorMin;
             public Color colorMax;
 
-            public MinMaxGradient(Color color) { colorMin = Color.black; colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; }
-
-            public Color color { get => colorMax; set => colorMax = value; }
-
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+            public MinMaxGradient(Color min, Color max) { colorMax = max; }
         }
     }
 }

@@ -1,17 +1,12 @@
-// Stand-in for the Unity engine: UnityEngine.Rect, a 2D rectangle given by position and size.
+// Stand-in for the Unity engine: UnityEngine.Rect, a 2D rectangle.
 using System;
 
 namespace UnityEngine
 {
-    /// <summary>A rectangle from (x, y) with the given width and height.</summary>
+    /// <summary>A rectangle; only its width is kept.</summary>
     [Serializable]
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     }
 }

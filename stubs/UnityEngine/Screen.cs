@@ -6,14 +6,12 @@ using System.Text;
 
 namespace UnityEngine
 {
-    /// <summary>The display size in pixels; 1080 x 1920 unless the host sets another.</summary>
+    /// <summary>The display size in pixels: 1080 x 1920.</summary>
     public static class Screen
     {
-        /// <summary>The setter is host only.</summary>
-        public static int width { get; set; } = 1080;
+        public static int width { get; } = 1080;
 
-        /// <summary>The setter is host only.</summary>
-        public static int height { get; set; } = 1920;
+        public static int height { get; } = 1920;
     }
 
     public static class ScreenCapture

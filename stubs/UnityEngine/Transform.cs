@@ -176,7 +176,7 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); }
+            get { return new Rect { width = sizeDelta.x }; }
         }
     }
 }
