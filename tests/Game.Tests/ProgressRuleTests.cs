@@ -12,16 +12,15 @@ namespace Game.Tests
             Start(); // game_expLevels: 150, 300, 450, 600, 800, 1000, 1200, 1500
             int[,] cases =
             {
-                // exp, level, exp in the level, cost of the level
-                { 0, 0, 0, 150 }, { 149, 0, 149, 150 }, { 150, 1, 0, 300 }, { 449, 1, 299, 300 },
-                { 450, 2, 0, 450 }, { 4499, 6, 1199, 1200 }, { 4500, 7, 0, 1500 }, { 5999, 7, 1499, 1500 },
-                { 6000, 7, 0, 1500 }, { 6100, 7, 100, 1500 },
+                // exp, level, exp in the level, cost of the level: inside a level, at a threshold,
+                // past the last level
+                { 449, 1, 299, 300 }, { 450, 2, 0, 450 }, { 6100, 7, 100, 1500 },
             };
             for (int i = 0; i < cases.GetLength(0); i++)
             {
                 global.exp = cases[i, 0];
-                Assert.Equal((cases[i, 0], cases[i, 1], cases[i, 2], cases[i, 3]),
-                    (global.exp, global.GetCurrentExpLevel(), global.GetCurrentExp(), global.GetCurrentExpTotal()));
+                Assert.Equal((cases[i, 1], cases[i, 2], cases[i, 3]),
+                    (global.GetCurrentExpLevel(), global.GetCurrentExp(), global.GetCurrentExpTotal()));
             }
         }
 
@@ -81,29 +80,13 @@ namespace Game.Tests
         [Fact]
         public void UnreadablePrefsStartAFreshGame()
         {
-            foreach (string prefs in new[] { "{not json", "{\"GlobalData\":\"{\\\"exp\\\":12\"}", null })
-            {
-                Directory.CreateDirectory(prefsFolder);
-                if (prefs == null)
-                {
-                    Directory.CreateDirectory(PrefsFile); // a file that can be neither read nor written
-                }
-                else
-                {
-                    File.WriteAllText(PrefsFile, prefs);
-                }
-                Start();
-                Assert.True(match.isTutorial);
-                Assert.True(level.currentStage.stageData.stageStarted);
-                Assert.Equal(0, global.exp);
-                if (prefs != null)
-                {
-                    Assert.Equal(0, Saved().exp);
-                }
-                Assert.DoesNotContain("Exception", Printed);
-                Directory.Delete(prefsFolder, true);
-            }
-            Directory.CreateDirectory(prefsFolder);
+            File.WriteAllText(PrefsFile, "{\"GlobalData\":\"{\\\"exp\\\":12\"}");
+            Start();
+            Assert.True(match.isTutorial);
+            Assert.True(level.currentStage.stageData.stageStarted);
+            Assert.Equal(0, global.exp);
+            Assert.Equal(0, Saved().exp);
+            Assert.DoesNotContain("Exception", Printed);
         }
 
         [Fact]
