@@ -10,9 +10,9 @@ namespace UnityEngine
 {
     /// <summary>
     /// Copies a hierarchy: new components (their field initializers run), then the serialized
-    /// fields of scripts (public ones; lists and arrays element by element,
-    /// [Serializable] classes deep) and every field of the stand-in's own components. A reference
-    /// to an object of the copied hierarchy points at its copy; any other is shared.
+    /// fields of scripts (public ones; lists and arrays element by element, [Serializable] classes
+    /// deep) and every field of the stand-in's own components. A reference to an object of the
+    /// copied hierarchy points at its copy; any other is shared.
     /// </summary>
     internal static class Cloner
     {
