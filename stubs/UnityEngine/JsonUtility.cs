@@ -14,9 +14,9 @@ namespace UnityEngine
     /// Reads and writes the fields Unity serializes: public fields (not static, const, readonly or
     /// [NonSerialized]), base class fields first. Their types are primitives, strings, enums (as
     /// numbers), the engine's value types, [Serializable] classes and structs, and Lists and arrays
-    /// of these. References to engine objects (sprites, prefabs,
-    /// GameObjects) and other types are skipped. Null strings, lists and [Serializable] classes are
-    /// written as empty ones, as Unity does.
+    /// of these. References to engine objects (sprites, prefabs, GameObjects) and other types are
+    /// skipped. Null strings, lists and [Serializable] classes are written as empty ones, as Unity
+    /// does.
     /// </summary>
     public static class JsonUtility
     {
