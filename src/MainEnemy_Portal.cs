@@ -11,6 +11,8 @@ public class MainEnemy_Portal : MainEnemy
 	public override void ResetEnemy()
 	{
 		base.ResetEnemy();
+		// A partner still linked from before is let go, so that it can pair again.
+		if(otherPortal != null && otherPortal.otherPortal == this) otherPortal.otherPortal = null;
 		otherPortal = null;
 		//Find all portals
 		MainEnemy_Portal[] portals = GameObject.FindObjectsOfType<MainEnemy_Portal>();

@@ -73,13 +73,13 @@ namespace Game
 
         /// <summary>
         /// Each piece starts at a random rounded local y offset that grows with v, and moves down
-        /// at offset / time-to-ship. Example with speedFactor 1: ship 10 units below, speed 5,
-        /// gives 2 seconds, so an offset of 3 falls at 1.5 per second and reaches 0 at the ship's
-        /// height.
+        /// at offset / time-to-ship. The enemy and its pieces both move at speedFactor's rate, so
+        /// the time is taken at speedFactor 1: ship 10 units below, speed 5, gives 2 seconds, so
+        /// an offset of 3 falls at 1.5 per second and reaches 0 at the ship's height.
         /// </summary>
         public void SetPiecesOffset(int v)
         {
-            float totalTimeToBottom = (GetPosY() - parentStage.ship.GetPosY()) / enemyData.speed * speedFactor;
+            float totalTimeToBottom = (GetPosY() - parentStage.ship.GetPosY()) / enemyData.speed;
 
             foreach (EnemyPiece pc in pieces)
             {

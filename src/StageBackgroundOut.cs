@@ -104,19 +104,20 @@ namespace Game {
 		// Cancels an earlier pending hide, so calling SetData again restarts the 2.5 s window.
 		StopAllCoroutines();
     	
-    	moving = true;
+    	// A static backdrop neither scrolls nor shows its second and parallax layers.
+    	moving = !data.staticBack;
     	
 		back1.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
     	back1.gameObject.SetActive(true);
     	
 		back2.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
-    	back2.gameObject.SetActive(true);
+    	back2.gameObject.SetActive(!data.staticBack);
     	
 		parallax1.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
-    	parallax1.gameObject.SetActive(true);
+    	parallax1.gameObject.SetActive(!data.staticBack);
     	
 		parallax2.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
-    	parallax2.gameObject.SetActive(true);
+    	parallax2.gameObject.SetActive(!data.staticBack);
     	
     	// Unlike StageBackground there is no null check here, so transitionAnimator must be
     	// assigned.

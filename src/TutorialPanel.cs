@@ -111,8 +111,9 @@ namespace Game {
       stageMainHoldText2.gameObject.SetActive(false);
       stageMainHoldPanel.TransitionIn();
       stageMainHoldAnimator.SetInteger("AnimState", 0);
-      // After 4 seconds text 1 fades out and text 2 fades in. A repeat call before then queues a
-      // second swap, as CancelInvoke only runs when hiding.
+      // After 4 seconds text 1 fades out and text 2 fades in. A swap still pending from an earlier
+      // show is dropped, so a repeat call starts the 4 seconds afresh.
+      CancelInvoke();
       Invoke("ChangeMainHoldPanelText", 4f);
     }
 
@@ -147,7 +148,8 @@ namespace Game {
       stageMainBarsText2.gameObject.SetActive(false);
       stageMainBarsPanel.TransitionIn();
       // After 5 seconds, one second longer than the hold hint, the first text, arrows and labels
-      // give way to the second text.
+      // give way to the second text. A swap still pending from an earlier show is dropped.
+      CancelInvoke();
       Invoke("ChangeMainBarsPanelText", 5f);
     }
 

@@ -71,11 +71,25 @@ namespace Game.Tests
                 StageBase s = level.currentStage;
                 Assert.NotEqual(StageType.MAIN, s.stageType);
                 seen.Add(s.stageType);
+                if (s is MirrorStage)
+                {
+                    match.match_speedFactor = 1.5f;
+                }
                 Vector2 at = s.ship.GetPosXY();
                 Hold(KeyCode.RightArrow, 0.4f);
                 Assert.NotEqual(at, s.ship.GetPosXY());
                 int coins = match.GetCoins();
                 Assert.True(WaitFor(() => s.stageData.activeEnemies.Count > 0));
+                if (s is MirrorStage)
+                {
+                    // Off speed factor 1, a mirror obstacle's pieces still reach their row at the ship's height.
+                    EnemyBase e = s.stageData.activeEnemies[0];
+                    while (e.gameObject.activeSelf && e.GetPosY() > s.ship.GetPosY())
+                    {
+                        Wait(1f / 60f);
+                    }
+                    Assert.All(e.pieces.Where(p => p.gameObject.activeSelf), p => Assert.Equal(0f, p.transform.localPosition.y, 0.1f));
+                }
                 Assert.True(WaitFor(() => level.currentStage == main));
                 Assert.True(match.GetCoins() < coins, s.stageType + " touch costs no coins");
                 Assert.Equal(0, match.match_enemiesKilled);

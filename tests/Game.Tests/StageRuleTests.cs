@@ -258,6 +258,11 @@ namespace Game.Tests
             Assert.Same(b, a.otherPortal);
             Assert.Same(a, b.otherPortal);
             Assert.Null(odd.otherPortal);
+            // A portal back from the pool pairs again with the one still linked to it.
+            b.Kill();
+            Assert.Same(b, Spawn<MainEnemy_Portal>(7f, 14f));
+            Assert.Same(a, b.otherPortal);
+            Assert.Same(b, a.otherPortal);
             Fire(MainBulletType.SHIP1, 2f, 12f, 0, 1);
             Wait(0.2f);
             MainBullet relayed = Assert.Single(Fired(MainBulletType.SHIP1, b));
