@@ -43,6 +43,10 @@ namespace Game {
     /// instead.
     /// </summary>
     public void Show(bool show) {
+      // Invoke schedules on this MonoBehaviour, so CancelInvoke drops any pending text swap. Every
+      // show or hide fades the current panels out, and a swap left pending could fire later and
+      // fade text in early or after hiding.
+      CancelInvoke();
       if (show) {
         if (!gameObject.activeSelf) {
           gameObject.SetActive(true);
@@ -61,9 +65,6 @@ namespace Game {
         }
       }
       else {
-        // Invoke schedules on this MonoBehaviour, so CancelInvoke drops any pending text swap;
-        // without it a swap could fire after hiding and fade text back in.
-        CancelInvoke();
         HideAllPanels();
       }
     }
@@ -111,9 +112,8 @@ namespace Game {
       stageMainHoldText2.gameObject.SetActive(false);
       stageMainHoldPanel.TransitionIn();
       stageMainHoldAnimator.SetInteger("AnimState", 0);
-      // After 4 seconds text 1 fades out and text 2 fades in. A swap still pending from an earlier
-      // show is dropped, so a repeat call starts the 4 seconds afresh.
-      CancelInvoke();
+      // After 4 seconds text 1 fades out and text 2 fades in. Show drops a swap still pending
+      // from an earlier show, so a repeat call starts the 4 seconds afresh.
       Invoke("ChangeMainHoldPanelText", 4f);
     }
 
@@ -148,8 +148,7 @@ namespace Game {
       stageMainBarsText2.gameObject.SetActive(false);
       stageMainBarsPanel.TransitionIn();
       // After 5 seconds, one second longer than the hold hint, the first text, arrows and labels
-      // give way to the second text. A swap still pending from an earlier show is dropped.
-      CancelInvoke();
+      // give way to the second text.
       Invoke("ChangeMainBarsPanelText", 5f);
     }
 
