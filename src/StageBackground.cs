@@ -45,13 +45,12 @@ namespace Game {
 		    	// The step is rounded to hundredths. For example, speed 3, fixedDeltaTime 0.02 and
 		    	// speedFactor 1 give -0.06. A product under 0.005 in size rounds to 0 and nothing
 		    	// moves.
-		    	float leftover = Mathf.Round(-speed * Time.fixedDeltaTime * speedFactor * 100) / 100;
+		    	float back = Mathf.Round(-speed * Time.fixedDeltaTime * speedFactor * 100) / 100;
 		    	// Parallax layers move at twice the rate of the back layers.
-		    	float back = leftover * 2;
-		    	float par = leftover;
+		    	float par = back * 2;
 		    	
 		    	float y = back1.gameObject.GetPosY();
-		    	y += leftover;
+		    	y += back;
 		    	// The wrap reduces to y + 2 * sizeBack, which keeps the overshoot. For example,
 		    	// min -10, size 10, y -10.06 becomes 9.94, so the pair tiles without a seam.
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
@@ -60,21 +59,21 @@ namespace Game {
 		    	back1.gameObject.SetPosY(y, false);
 		    	
 		    	y = back2.gameObject.GetPosY();
-		    	y += leftover;
+		    	y += back;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		y = uiLogic.configUI.screenOutsideMinY + (sizeBack * 2) - Mathf.Abs(uiLogic.configUI.screenOutsideMinY - y);
 		    	}
 		    	back2.gameObject.SetPosY(y, false);
 		    	
 		    	y = parallax1.gameObject.GetPosY();
-		    	y += back;
+		    	y += par;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		y = uiLogic.configUI.screenOutsideMinY + (size2 * 2) - Mathf.Abs(uiLogic.configUI.screenOutsideMinY - y);
 		    	}
 		    	parallax1.gameObject.SetPosY(y, false);
 		    	
 		    	y = parallax2.gameObject.GetPosY();
-		    	y += back;
+		    	y += par;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		y = uiLogic.configUI.screenOutsideMinY + (size2 * 2) - Mathf.Abs(uiLogic.configUI.screenOutsideMinY - y);
 		    	}

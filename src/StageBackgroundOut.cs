@@ -59,12 +59,11 @@ namespace Game {
 	    		
 		    	// Same step as StageBackground: rounded to hundredths, with parallax at double
 		    	// rate.
-		    	float leftover = Mathf.Round(-speed * Time.fixedDeltaTime * speedFactor * 100) / 100;
-		    	float back = leftover * 2;
-		    	float par = leftover;
+		    	float back = Mathf.Round(-speed * Time.fixedDeltaTime * speedFactor * 100) / 100;
+		    	float par = back * 2;
 		    	
 		    	float y = back1.gameObject.GetPosY();
-		    	y += leftover;
+		    	y += back;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		// Adds 2 * sizeBack while keeping the overshoot, so the two layers keep
 		    		// tiling.
@@ -73,21 +72,21 @@ namespace Game {
 		    	back1.gameObject.SetPosY(y, false);
 		    	
 		    	y = back2.gameObject.GetPosY();
-		    	y += leftover;
+		    	y += back;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		y = uiLogic.configUI.screenOutsideMinY + (sizeBack * 2) - Mathf.Abs(uiLogic.configUI.screenOutsideMinY - y);
 		    	}
 		    	back2.gameObject.SetPosY(y, false);
 		    	
 		    	y = parallax1.gameObject.GetPosY();
-		    	y += back;
+		    	y += par;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		y = uiLogic.configUI.screenOutsideMinY + (size2 * 2) - Mathf.Abs(uiLogic.configUI.screenOutsideMinY - y);
 		    	}
 		    	parallax1.gameObject.SetPosY(y, false);
 		    	
 		    	y = parallax2.gameObject.GetPosY();
-		    	y += back;
+		    	y += par;
 		    	if(y < uiLogic.configUI.screenOutsideMinY){
 		    		y = uiLogic.configUI.screenOutsideMinY + (size2 * 2) - Mathf.Abs(uiLogic.configUI.screenOutsideMinY - y);
 		    	}
