@@ -8,18 +8,17 @@ namespace Game {
 		
 		private void FixedUpdate() {
 			if (!paused) {
-				float 
-				ta = 0;
+				float targetAlpha = 0;
 				// The warning shows at half alpha only on main stages at 1 health.
 				if (matchData.ship_health == 1 && levelLogic.currentStage != null && levelLogic.currentStage.stageType == StageType.MAIN) {
-					ta = 0.5f;
+					targetAlpha = 0.5f;
 				}
-				if (canvasGroup.alpha != ta) {
+				if (canvasGroup.alpha != targetAlpha) {
 					// Fades at one unit of alpha per second toward the target.
-					canvasGroup.alpha = Mathf.MoveTowards (canvasGroup.alpha, ta, Time.deltaTime);	
+					canvasGroup.alpha = Mathf.MoveTowards (canvasGroup.alpha, targetAlpha, Time.deltaTime);	
 				}
 				// The object hides only when fully faded with no warning due.
-				if (canvasGroup.alpha == 0 && ta == 0) {
+				if (canvasGroup.alpha == 0 && targetAlpha == 0) {
 					gameObject.SetActive (false);
 				}
 			}	

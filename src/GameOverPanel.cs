@@ -230,13 +230,13 @@ namespace Game
                     yield return new WaitForSecondsRealtime(stepTime);
                     // Amount per 0.05 s tick: 300 coins give step 100 and 5 per tick; a rounded
                     // zero is raised to 1 so the loop always ends.
-                    int s = Mathf.RoundToInt(step * stepTime);
-                    if(s <= 0) s = 1;
+                    int amount = Mathf.RoundToInt(step * stepTime);
+                    if(amount <= 0) amount = 1;
 
-                    if(coins >= s)
+                    if(coins >= amount)
                     {
-                        coins -= (float)s;
-                        globalData.exp += s;
+                        coins -= amount;
+                        globalData.exp += amount;
                     }
                     else if(coins > 0)
                     {
@@ -403,17 +403,17 @@ namespace Game
 
 
         // ***** PANEL UNLOCKED *****
-        void ShowUnlocked(int l)
+        void ShowUnlocked(int level)
         {
-            if(config.styleConfig.laser_expLevelNeeded == l)
+            if(config.styleConfig.laser_expLevelNeeded == level)
             {
                 ShowStylePanel(StyleType.LASER);
             }
-            else if(config.styleConfig.oneDimension_expLevelNeeded == l)
+            else if(config.styleConfig.oneDimension_expLevelNeeded == level)
             {
                 ShowStylePanel(StyleType.ONEDIMENSION);
             }
-            else if(config.styleConfig.patient_expLevelNeeded == l)
+            else if(config.styleConfig.patient_expLevelNeeded == level)
             {
                 ShowStylePanel(StyleType.PATIENT);
             }
@@ -424,7 +424,7 @@ namespace Game
                     ShipsConfig ship = config.shipConfigs[i];
                     // Several ships may need the same level; each one reuses the same panel, so
                     // only the last is left shown.
-                    if(ship.expLevelNeeded == l)
+                    if(ship.expLevelNeeded == level)
                     {
                         ShowShipPanel(i);
                     }

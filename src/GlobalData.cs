@@ -308,11 +308,11 @@ namespace Game
         /// Negative amounts reduce the balance but are not subtracted from match_coinsCollected.
         /// The balance stays within 0 to 10000, so 50 minus 100 gives 0.
         /// </summary>
-        public void GainCoins(float c)
+        public void GainCoins(float coins)
         {
-            if (c > 0)
-                match_coinsCollected += c;
-            ship_coins += c;
+            if (coins > 0)
+                match_coinsCollected += coins;
+            ship_coins += coins;
             ship_coins = Mathf.Clamp(ship_coins, 0f, 10000);
         }
 

@@ -63,9 +63,9 @@ namespace Game
         /// Reapplies the stored speed and direction at once, so a new modifier changes a bullet
         /// already in flight.
         /// </summary>
-        public virtual void SetSpeedModifier(float m)
+        public virtual void SetSpeedModifier(float modifier)
         {
-            speedModifier = m;
+            speedModifier = modifier;
             SetVelocity(speed, direction);
         }
 

@@ -21,8 +21,8 @@ namespace Game
         /// </summary>
         public void ShowShieldEffect(float percent)
         {
-            float val = 0.3f + (percent * 0.7f);
-            shieldSpriteRenderer.color = new Color(shieldSpriteRenderer.color.r, shieldSpriteRenderer.color.g, shieldSpriteRenderer.color.b, val);
+            float alpha = 0.3f + (percent * 0.7f);
+            shieldSpriteRenderer.color = new Color(shieldSpriteRenderer.color.r, shieldSpriteRenderer.color.g, shieldSpriteRenderer.color.b, alpha);
 
             // Called every frame while shielding. The sound starts only when the shield appears,
             // so it isn't restarted each frame.

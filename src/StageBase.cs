@@ -186,11 +186,11 @@ namespace Game {
 		/// </summary>
 		protected void RemoveActiveProps(bool removePersistent) {
 			List<EnemyBase> newActiveProps = new List<EnemyBase> ();
-			foreach(EnemyBase ptsb in stageData.activeProps){
-				if (!removePersistent && ptsb.enemyData.isPersistent) {
-					newActiveProps.Add (ptsb);
+			foreach(EnemyBase prop in stageData.activeProps){
+				if (!removePersistent && prop.enemyData.isPersistent) {
+					newActiveProps.Add (prop);
 				} else {
-					ptsb.TransitionPiecesOut ();
+					prop.TransitionPiecesOut ();
 				}
 			}
 			// The list is replaced, not edited, because it is being iterated.
