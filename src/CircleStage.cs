@@ -12,18 +12,16 @@ namespace Game {
         float angle;
 
         protected override List<EnemyBase> SpawnEnemy(EnemyBase enemyBase, EnemyPath path, bool infiniteLoop, int value){
-    		CircleEnemy e = enemyBase.GetComponent<CircleEnemy>();
+    		CircleEnemy template = enemyBase.GetComponent<CircleEnemy>();
 
     		// Every ring starts at the centre; value turns it by that many degrees. path and
     		// infiniteLoop are not used.
-    		CircleEnemy enemy = enemiesLogic.GetCircleEnemy(e, transform);
+    		CircleEnemy enemy = enemiesLogic.GetCircleEnemy(template, transform);
     		enemy.parentStage = this;
     		enemy.SetPosXY(GetCenter(), false);
     		enemy.ResetEnemy();
     		enemy.SetAngle(value);
-			List<EnemyBase> l = new List<EnemyBase>();
-			l.Add(enemy);
-    		return l;
+    		return new List<EnemyBase>(){enemy};
         }
 
     	public override void InitStage(){

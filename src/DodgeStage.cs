@@ -9,17 +9,15 @@ namespace Game {
     public class DodgeStage : StageBase {
 
         protected override List<EnemyBase> SpawnEnemy(EnemyBase enemyBase, EnemyPath path, bool infiniteLoop, int value){
-    		DodgeEnemy e = enemyBase.GetComponent<DodgeEnemy>();
+    		DodgeEnemy template = enemyBase.GetComponent<DodgeEnemy>();
 
     		// Every obstacle starts at the horizontal centre, one margin above the top edge; the
     		// template's pieces make the gaps. path, infiniteLoop and value are not used.
-    		DodgeEnemy enemy = enemiesLogic.GetDodgeEnemy(e, transform);
+    		DodgeEnemy enemy = enemiesLogic.GetDodgeEnemy(template, transform);
     		enemy.parentStage = this;
     		enemy.SetPosXY(uiLogic.configUI.screenWidth / 2, uiLogic.configUI.screenOutsideMaxY + uiLogic.configUI.screenMargin, false);
     		enemy.ResetEnemy();
-			List<EnemyBase> l = new List<EnemyBase>();
-			l.Add(enemy);
-    		return l;
+    		return new List<EnemyBase>(){enemy};
         }
 
     	public override void InitStage(){

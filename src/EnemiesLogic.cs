@@ -29,139 +29,139 @@ namespace Game
             this.mainEnemies = new Dictionary<GameObject, Stack<MainEnemy>>();
         }
 
-        public MainEnemy GetMainEnemy(MainEnemy t, Transform parent)
+        public MainEnemy GetMainEnemy(MainEnemy template, Transform parent)
         {
-            MainEnemy e = null;
+            MainEnemy enemy = null;
             // Main enemies are pooled per template object, so an instance is only reused for the
             // template it was made from.
-            if (this.mainEnemies.ContainsKey(t.gameObject) && this.mainEnemies[t.gameObject].Count > 0)
+            if (this.mainEnemies.ContainsKey(template.gameObject) && this.mainEnemies[template.gameObject].Count > 0)
             {
-                e = this.mainEnemies[t.gameObject].Pop();
+                enemy = this.mainEnemies[template.gameObject].Pop();
             }
             else
             {
                 // Only new instances are parented; a popped one keeps the parent it was first
                 // given and ignores the parent argument.
-                e = GameObject.Instantiate(t.gameObject).GetComponent<MainEnemy>();
-                e.transform.SetParent(parent);
+                enemy = GameObject.Instantiate(template.gameObject).GetComponent<MainEnemy>();
+                enemy.transform.SetParent(parent);
             }
             // Unlike the other getters, this loops over the instance's pieces, so the template
             // needs at least as many pieces as the instance.
-            for (int i = 0; i < e.pieces.Count; i++)
+            for (int i = 0; i < enemy.pieces.Count; i++)
             {
                 // Wall, rubber, rock and star types always get every piece back. Other types copy
                 // each piece's active state from the template, since pieces switched off during
                 // play would otherwise stay off after reuse.
-                if (e.type == EnemyType.MAIN_WALL ||e.type == EnemyType.MAIN_RUBBER||e.type == EnemyType.MAIN_ROCK || e.type == EnemyType.MAIN_STAR)
+                if (enemy.type == EnemyType.MAIN_WALL ||enemy.type == EnemyType.MAIN_RUBBER||enemy.type == EnemyType.MAIN_ROCK || enemy.type == EnemyType.MAIN_STAR)
                 {
-                    e.pieces[i].gameObject.SetActive(true);
+                    enemy.pieces[i].gameObject.SetActive(true);
                 }
                 else
                 {
-                    e.pieces[i].gameObject.SetActive(t.pieces[i].gameObject.activeSelf);
+                    enemy.pieces[i].gameObject.SetActive(template.pieces[i].gameObject.activeSelf);
                 }
             }
             // Records the pool key that PoolMainEnemy pushes back under, which ties a returned
             // enemy to its template.
-            e.prefab = t.gameObject;
-            e.gameObject.SetActive(true);
-            return e;
+            enemy.prefab = template.gameObject;
+            enemy.gameObject.SetActive(true);
+            return enemy;
         }
 
-        public void PoolMainEnemy(MainEnemy e)
+        public void PoolMainEnemy(MainEnemy enemy)
         {
             // Deactivating before pushing means every pooled enemy is inactive until a getter
             // turns it back on.
-            e.gameObject.SetActive(false);
-            if (!this.mainEnemies.ContainsKey(e.prefab))
+            enemy.gameObject.SetActive(false);
+            if (!this.mainEnemies.ContainsKey(enemy.prefab))
             {
-                this.mainEnemies.Add(e.prefab, new Stack<MainEnemy>());
+                this.mainEnemies.Add(enemy.prefab, new Stack<MainEnemy>());
             }
-            this.mainEnemies[e.prefab].Push(e);
+            this.mainEnemies[enemy.prefab].Push(enemy);
         }
 
-        public CircleEnemy GetCircleEnemy(CircleEnemy t, Transform parent)
+        public CircleEnemy GetCircleEnemy(CircleEnemy template, Transform parent)
         {
-            CircleEnemy e = null;
+            CircleEnemy enemy = null;
             if (this.circleEnemies.Count > 0)
             {
-                e = this.circleEnemies.Pop();
+                enemy = this.circleEnemies.Pop();
             }
             else
             {
-                e = GameObject.Instantiate(t.gameObject).GetComponent<CircleEnemy>();
-                e.transform.SetParent(parent);
+                enemy = GameObject.Instantiate(template.gameObject).GetComponent<CircleEnemy>();
+                enemy.transform.SetParent(parent);
             }
             // Loops over the template's pieces, so a pooled instance must have at least as many
             // pieces as the template passed in. One shared stack serves every circle template, so
             // pooled instances are reshaped to whichever template is asked for.
-            for (int i = 0; i < t.pieces.Count; i++)
+            for (int i = 0; i < template.pieces.Count; i++)
             {
-                e.pieces[i].gameObject.SetActive(t.pieces[i].gameObject.activeSelf);
-                e.pieces[i].healthySprite = t.pieces[i].healthySprite;
+                enemy.pieces[i].gameObject.SetActive(template.pieces[i].gameObject.activeSelf);
+                enemy.pieces[i].healthySprite = template.pieces[i].healthySprite;
             }
-            e.divisions = t.divisions;
-            e.gameObject.SetActive(true);
-            return e;
+            enemy.divisions = template.divisions;
+            enemy.gameObject.SetActive(true);
+            return enemy;
         }
 
-        public void PoolCircleEnemy(CircleEnemy e)
+        public void PoolCircleEnemy(CircleEnemy enemy)
         {
-            e.gameObject.SetActive(false);
-            this.circleEnemies.Push(e);
+            enemy.gameObject.SetActive(false);
+            this.circleEnemies.Push(enemy);
         }
 
-        public DodgeEnemy GetDodgeEnemy(DodgeEnemy t, Transform parent)
+        public DodgeEnemy GetDodgeEnemy(DodgeEnemy template, Transform parent)
         {
-            DodgeEnemy e = null;
+            DodgeEnemy enemy = null;
             if (this.dodgeEnemies.Count > 0)
             {
-                e = this.dodgeEnemies.Pop();
+                enemy = this.dodgeEnemies.Pop();
             }
             else
             {
-                e = GameObject.Instantiate(t.gameObject).GetComponent<DodgeEnemy>();
-                e.transform.SetParent(parent);
+                enemy = GameObject.Instantiate(template.gameObject).GetComponent<DodgeEnemy>();
+                enemy.transform.SetParent(parent);
             }
-            for (int i = 0; i < t.pieces.Count; i++)
+            for (int i = 0; i < template.pieces.Count; i++)
             {
-                e.pieces[i].gameObject.SetActive(t.pieces[i].gameObject.activeSelf);
+                enemy.pieces[i].gameObject.SetActive(template.pieces[i].gameObject.activeSelf);
             }
-            e.gameObject.SetActive(true);
-            return e;
+            enemy.gameObject.SetActive(true);
+            return enemy;
         }
 
-        public void PoolDodgeEnemy(DodgeEnemy e)
+        public void PoolDodgeEnemy(DodgeEnemy enemy)
         {
-            e.gameObject.SetActive(false);
-            this.dodgeEnemies.Push(e);
+            enemy.gameObject.SetActive(false);
+            this.dodgeEnemies.Push(enemy);
         }
 
 
-        public MirrorEnemy GetMirrorEnemy(MirrorEnemy t, Transform parent)
+        public MirrorEnemy GetMirrorEnemy(MirrorEnemy template, Transform parent)
         {
-            MirrorEnemy e = null;
+            MirrorEnemy enemy = null;
             if (this.mirrorEnemies.Count > 0)
             {
-                e = this.mirrorEnemies.Pop();
+                enemy = this.mirrorEnemies.Pop();
             }
             else
             {
-                e = GameObject.Instantiate(t.gameObject).GetComponent<MirrorEnemy>();
-                e.transform.SetParent(parent);
+                enemy = GameObject.Instantiate(template.gameObject).GetComponent<MirrorEnemy>();
+                enemy.transform.SetParent(parent);
             }
-            for (int i = 0; i < t.pieces.Count; i++)
+            for (int i = 0; i < template.pieces.Count; i++)
             {
-                e.pieces[i].gameObject.SetActive(t.pieces[i].gameObject.activeSelf);
+                enemy.pieces[i].gameObject.SetActive(template.pieces[i].gameObject.activeSelf);
             }
-            e.gameObject.SetActive(true);
-            return e;
+            enemy.gameObject.SetActive(true);
+            return enemy;
         }
 
-        public void PoolMirrorEnemy(MirrorEnemy e)
+        public void PoolMirrorEnemy(MirrorEnemy enemy)
         {
-            e.gameObject.SetActive(false);
-            this.mirrorEnemies.Push(e);
+            enemy.gameObject.SetActive(false);
+            this.mirrorEnemies.Push(enemy);
         }
     }
 }

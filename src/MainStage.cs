@@ -228,8 +228,7 @@ namespace Game
             mainEnemyInstance.SetPath(path, infiniteLoop);
             mainEnemyInstance.ResetEnemy();
             if (path == null) mainEnemyInstance.SetPosXY(uiLogic.configUI.screenWidth / 2, 0);
-            List<EnemyBase> enemies = new List<EnemyBase>(){mainEnemyInstance};
-            return enemies;
+            return new List<EnemyBase>(){mainEnemyInstance};
         }
 
         /// <summary>

@@ -15,19 +15,17 @@ namespace Game {
         float minDistance, maxDistance;
 
         protected override List<EnemyBase> SpawnEnemy(EnemyBase enemyBase, EnemyPath path, bool infiniteLoop, int value){
-    		MirrorEnemy e = enemyBase.GetComponent<MirrorEnemy>();
+    		MirrorEnemy template = enemyBase.GetComponent<MirrorEnemy>();
 		
     		// Every enemy starts at the horizontal centre, one margin above the top edge. value
     		// only sets the pieces offset, and the returned list always holds exactly one enemy.
-    		MirrorEnemy enemy = enemiesLogic.GetMirrorEnemy(e, transform);
+    		MirrorEnemy enemy = enemiesLogic.GetMirrorEnemy(template, transform);
     		enemy.mirrorStage = this;
     		enemy.parentStage = this;
     		enemy.SetPosXY(uiLogic.configUI.screenWidth / 2, uiLogic.configUI.screenOutsideMaxY + uiLogic.configUI.screenMargin, false);
     		enemy.ResetEnemy();		
 			enemy.SetPiecesOffset(value);
-			List<EnemyBase> l = new List<EnemyBase>();
-			l.Add(enemy);
-    		return l;
+    		return new List<EnemyBase>(){enemy};
 
         }
 
