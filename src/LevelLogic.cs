@@ -150,30 +150,27 @@ namespace Game
             {
                 if (currentStage != null)
                 {
-                    if (currentStage != null)
+                    if (currentStage.stageData.stageStarted == true)
                     {
-                        if (currentStage.stageData.stageStarted == true)
+                        if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
                         {
-                            if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
-                            {
-                                if (matchData.tutorialData.stageMainShootCompleted == true)
-                                    currentStage.PressLeft();
-                            }
-                            if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
-                            {
-                                if (matchData.tutorialData.stageMainHoldCompleted == true)
-                                    currentStage.PressRight();
-                            }
-                            if (Input.GetKeyUp(KeyCode.LeftArrow) || Input.GetKeyUp(KeyCode.A))
-                            {
-                                if (matchData.tutorialData.stageMainShootCompleted == true)
-                                    currentStage.ReleaseLeft();
-                            }
-                            if (Input.GetKeyUp(KeyCode.RightArrow) || Input.GetKeyUp(KeyCode.D))
-                            {
-                                if (matchData.tutorialData.stageMainHoldCompleted == true)
-                                    currentStage.ReleaseRight();
-                            }
+                            if (matchData.tutorialData.stageMainShootCompleted == true)
+                                currentStage.PressLeft();
+                        }
+                        if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+                        {
+                            if (matchData.tutorialData.stageMainHoldCompleted == true)
+                                currentStage.PressRight();
+                        }
+                        if (Input.GetKeyUp(KeyCode.LeftArrow) || Input.GetKeyUp(KeyCode.A))
+                        {
+                            if (matchData.tutorialData.stageMainShootCompleted == true)
+                                currentStage.ReleaseLeft();
+                        }
+                        if (Input.GetKeyUp(KeyCode.RightArrow) || Input.GetKeyUp(KeyCode.D))
+                        {
+                            if (matchData.tutorialData.stageMainHoldCompleted == true)
+                                currentStage.ReleaseRight();
                         }
                     }
                 }
