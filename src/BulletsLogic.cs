@@ -101,7 +101,7 @@ public class BulletsLogic : LevelMonoBehaviour
 
 				damage = config.mainConfig.bullet_enemySmall_damage;
 
-				speed = config.mainConfig.bullet_enemySmall_speed;;
+				speed = config.mainConfig.bullet_enemySmall_speed;
 			break;
 
 			case MainBulletType.FRIENDLY_BULLET:

@@ -334,13 +334,13 @@ namespace Game
         public float GetShieldPercent()
         {
             ship_shield = Mathf.Clamp(ship_shield, 0, ship_maxShield);
-            return (float)ship_shield / ship_maxShield;
+            return ship_shield / ship_maxShield;
         }
 
         public float GetAmmoPercent()
         {
             ship_ammo = Mathf.Clamp(ship_ammo, 0, ship_maxAmmo);
-            return (float)ship_ammo / ship_maxAmmo;
+            return ship_ammo / ship_maxAmmo;
         }
     }
 

@@ -244,7 +244,7 @@ namespace Game
                             if (globalData.currentLanguage == TextLanguage.CH)
                                 globalData.ChangeLanguage(TextLanguage.EN);
                                 else
-                                globalData.ChangeLanguage((TextLanguage) globalData.currentLanguage + 1);
+                                globalData.ChangeLanguage(globalData.currentLanguage + 1);
                         }
                         if (Input.GetKeyDown(KeyCode.F1))
                         {

@@ -33,7 +33,7 @@ namespace Game
                 direction = dir.normalized;
 
                 float distance = 20f;
-                Vector2 basePos = new Vector3(GetPosX(), GetPosY());
+                Vector2 basePos = new Vector2(GetPosX(), GetPosY());
                 // A box 0.15 units wide is cast up to 20 units. madeDamage stops hits after the
                 // first one that uses up the shot, and the beam is cut short at that hit.
                 RaycastHit2D[] hits2D = Physics2D.BoxCastAll(basePos, Vector2.one * 0.15f, 0, direction.normalized, distance);

@@ -625,7 +625,7 @@ namespace Game {
 			result = Mathf.RoundToInt (Mathf.Lerp (minPatternCount, maxPatternCount, f));
 			if (matchData.match_style == StyleType.ONEDIMENSION) {
 				// ONEDIMENSION gives 1.5 times as many patterns, e.g. 4 becomes 6.
-				result = Mathf.RoundToInt ((float)result * 1.5f);
+				result = Mathf.RoundToInt (result * 1.5f);
 			}
 			if (matchData.match_subLevel == 3) {
 				// On sub-level 3 patterns keep coming until 100 have been chosen.
