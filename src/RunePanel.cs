@@ -64,7 +64,7 @@ namespace Game
 
 			runes = new List<int>();
 
-			for(int x = 0; x < 3; x++)
+			for(int x = 0; x < max; x++)
 			{
 				int rune = -1;
 
@@ -176,8 +176,7 @@ namespace Game
 			if(!matchData.rune_spawnBullets) currentRunes++;
 			if(!matchData.rune_extraShield) currentRunes++;
 
-			// Three matches the number of runes GetRunes picks.
-			return currentRunes >= 3;
+			return currentRunes >= max;
 		}
 
 		public void Previous()
