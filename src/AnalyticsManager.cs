@@ -19,7 +19,6 @@ public class AnalyticsManager
 
 	public static void StartGame(StyleType style){
 		try {
-			string name = "StartGame";
 			var parameters = new Dictionary<string, object>() {
 				{ "Version", version },
 				{ "Style", style.ToString() }
@@ -27,7 +26,7 @@ public class AnalyticsManager
 
 			// Values other than Version and Style are sent as strings, so dashboards see them as
 			// text, not numbers.
-			Analytics.CustomEvent(name, parameters);
+			Analytics.CustomEvent("StartGame", parameters);
 		} catch(Exception ex) {
 			Debug.Log(ex.Message);
 		}
@@ -39,7 +38,6 @@ public class AnalyticsManager
 	/// </summary>
 	public static void LostGame(StyleType style, int level, int sublevel, int coins){
 		try {
-			string name = "LostGame";
 			var parameters = new Dictionary<string, object>() {
 				{ "Version", version },
 				{ "Style", style.ToString() },
@@ -48,7 +46,7 @@ public class AnalyticsManager
 				{ "coins", coins.ToString() }
 			};
 
-			Analytics.CustomEvent(name, parameters);
+			Analytics.CustomEvent("LostGame", parameters);
 		} catch(Exception ex) {
 			Debug.Log(ex.Message);
 		}
@@ -56,7 +54,6 @@ public class AnalyticsManager
 
 	public static void WinGame(StyleType style, int level, int sublevel, int coins){
 		try {
-			string name = "WinGame";
 			var parameters = new Dictionary<string, object>() {
 				{ "Version", version },
 				{ "Style", style.ToString() },
@@ -65,7 +62,7 @@ public class AnalyticsManager
 				{ "coins", coins.ToString() }
 			};
 
-			Analytics.CustomEvent(name, parameters);
+			Analytics.CustomEvent("WinGame", parameters);
 		} catch(Exception ex) {
 			Debug.Log(ex.Message);
 		}
@@ -73,7 +70,6 @@ public class AnalyticsManager
 
 	public static void RestartGame(StyleType style, int level, int sublevel, int coins){
 		try {
-			string name = "RestartGame";
 			var parameters = new Dictionary<string, object>() {
 				{ "Version", version },
 				{ "Style", style.ToString() },
@@ -82,7 +78,7 @@ public class AnalyticsManager
 				{ "coins", coins.ToString() }
 			};
 
-			Analytics.CustomEvent(name, parameters);
+			Analytics.CustomEvent("RestartGame", parameters);
 		} catch(Exception ex) {
 			Debug.Log(ex.Message);
 		}
@@ -90,7 +86,6 @@ public class AnalyticsManager
 
 	public static void QuitGame(StyleType style, int level, int sublevel, int coins){
 		try {
-			string name = "QuitGame";
 			var parameters = new Dictionary<string, object>() {
 				{ "Version", version },
 				{ "Style", style.ToString() },
@@ -99,7 +94,7 @@ public class AnalyticsManager
 				{ "coins", coins.ToString() }
 			};
 
-			Analytics.CustomEvent(name, parameters);
+			Analytics.CustomEvent("QuitGame", parameters);
 		} catch(Exception ex) {
 			Debug.Log(ex.Message);
 		}
